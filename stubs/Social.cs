@@ -1,0 +1,50 @@
+// Stand-in for Unity's Social API (UnityEngine.Social, UnityEngine.SocialPlatforms): Social forwards
+// each call to the platform that is active, here the Play Games stand-in once it is activated.
+using System;
+using UnityEngine.SocialPlatforms;
+
+namespace UnityEngine.SocialPlatforms
+{
+	public interface ILocalUser
+	{
+		bool authenticated { get; }
+
+		void Authenticate (Action<bool> callback);
+	}
+
+	public interface ISocialPlatform
+	{
+		ILocalUser localUser { get; }
+
+		void ReportScore (long score, string board, Action<bool> callback);
+
+		void ReportProgress (string achievementID, double progress, Action<bool> callback);
+
+		void ShowAchievementsUI ();
+	}
+}
+
+namespace UnityEngine
+{
+	public static class Social
+	{
+		public static ISocialPlatform Active { get; set; }
+
+		public static ILocalUser localUser { get { return Active.localUser; } }
+
+		public static void ReportScore (long score, string board, Action<bool> callback)
+		{
+			Active.ReportScore (score, board, callback);
+		}
+
+		public static void ReportProgress (string achievementID, double progress, Action<bool> callback)
+		{
+			Active.ReportProgress (achievementID, progress, callback);
+		}
+
+		public static void ShowAchievementsUI ()
+		{
+			Active.ShowAchievementsUI ();
+		}
+	}
+}
