@@ -505,9 +505,9 @@ namespace UnityEngine
 		public static void Step (float deltaTime)
 		{
 			Time.deltaTime = deltaTime;
-			var waiting = routines.ToList ();
+			List<(MonoBehaviour owner, IEnumerator routine)> waiting = routines.ToList ();
 			List<Component> live = Object.all.Where (g => g.activeInHierarchy).SelectMany (g => g.components).ToList ();
-			foreach (MonoBehaviour b in live.OfType<MonoBehaviour> ().ToList ()) {
+			foreach (MonoBehaviour b in live.OfType<MonoBehaviour> ()) {
 				if (b.gameObject.activeInHierarchy && !b.started) {
 					b.started = true;
 					b.Call ("Start");
@@ -516,7 +516,7 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in live.OfType<MonoBehaviour> ())
 				if (b.gameObject.activeInHierarchy)
 					b.Call ("Update");
-			foreach (var r in waiting)
+			foreach ((MonoBehaviour owner, IEnumerator routine) r in waiting)
 				if (routines.Contains (r) && !r.routine.MoveNext ())
 					routines.Remove (r);
 			foreach (Animation a in live.OfType<Animation> ())
