@@ -185,7 +185,6 @@ public static class Game
 	{
 		string[] words = line.Split (' ', StringSplitOptions.RemoveEmptyEntries);
 		ClickHandler handler = (ClickHandler)Object.FindObjectOfType (typeof (ClickHandler));
-		int n = -1;
 		if (words.Length == 2 && words [0] == "wait" && double.TryParse (words [1], out double seconds)) {
 			for (long i = (long)Math.Round (seconds * 60); i > 0 && !quit; i--)
 				Engine.Step (1 / 60f);
@@ -195,7 +194,7 @@ public static class Game
 				button.onClick.Invoke ();
 			else
 				Console.WriteLine ("no button " + words [1] + " to click");
-		} else if (words.Length == 2 && handler && int.TryParse (words [1], out n) && n >= 0 && n < 5 && (words [0] == "tap" || words [0] == "hold" || words [0] == "release")) {
+		} else if (words.Length == 2 && handler && int.TryParse (words [1], out int n) && n >= 0 && n < 5 && (words [0] == "tap" || words [0] == "hold" || words [0] == "release")) {
 			// Unity's order for a tap: pointer down, pointer up, then the click if the button takes it.
 			if (words [0] != "release")
 				handler.OnDown (n);
