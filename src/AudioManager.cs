@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 public class AudioManager : MonoBehaviour {
-    #region AuDio
+    #region Audio
     [SerializeField]
     private AudioClip menuMusic;
     [SerializeField]
