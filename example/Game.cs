@@ -1,4 +1,4 @@
-// The start: does here what the Unity engine and the two scenes do on a phone. It builds MenuScene and
+// The example host does here what the Unity engine and the two scenes do on a phone. It builds MenuScene and
 // GameScene (fields set, objects wired), loads MenuScene, runs frames of 1/60 s and turns typed lines
 // into a player's taps and clicks, printing after each what the player would see.
 using System;

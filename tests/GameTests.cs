@@ -9,13 +9,13 @@ using Object = UnityEngine.Object;
 [assembly: CollectionBehavior (DisableTestParallelization = true)]
 
 /// <summary>
-/// Each job played through the example's scenes with typed commands, as a player would.
+/// The game played through the example's scenes with typed commands, as a player would.
 /// </summary>
-public class JobTests
+public class GameTests
 {
 	StringWriter output = new StringWriter ();
 
-	public JobTests ()
+	public GameTests ()
 	{
 		Console.SetOut (output);
 		PlayerPrefs.DeleteAll ();
